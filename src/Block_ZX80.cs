@@ -1,0 +1,66 @@
+using System;
+
+namespace ZXTapePlayer
+{
+	class Block_ZX80 : Block
+	{
+		public Block_ZX80 ( FileTypeT fileType ) : base ( fileType )
+		{
+			machine		=	MachineT.MACHINE_ZX80;
+		}
+
+		public override byte [] TxData  // Used by Tape External Sound class to construct the data block to send to the TX interface
+		{
+			get
+			{
+				byte [] data;
+				int		basSize;
+
+				if ( blockData.Length == 0 ) { return ( blockData ); }	// Return the empty block if there's no data
+                
+				// Bytes 10 and 11 hold a little-endian address; taking away 16384 gives the number
+				// of bytes to send. For example, 0x4200 gives 16896 - 16384 = 512.
+				basSize		=	blockData [ 10 ] + ( blockData [ 11 ] << 8 );
+                basSize		-=	16384;
+				data		=	new byte [ basSize ];
+				Array.Copy ( blockData, data, basSize );
+                return ( data );
+			}
+		}
+
+		public override byte [] Data
+		{ 
+			get { return ( blockData ); }
+			set
+			{
+				base.Data = value;
+				if ( value.GetLength ( 0 ) == 0 ) { return; }							// Zero length block
+				
+				int		sysVarsStart	=	blockData [ 8 ] + ( blockData [ 9 ] << 8 );
+				int		varsStart		=	blockData [ 10 ] + ( blockData [ 11 ] << 8 );
+				// The same offsets are treated as addresses. Program size = sysVarsStart - 16384 -
+				// 40, leaving 40 bytes for system variables, and Extra counts any bytes beyond sys
+				// vars, program and vars.
+				int		baseVal			=	sysVarsStart - 40 - 16384;
+				int		varsLen			=	varsStart - sysVarsStart;
+				int		extra			=	blockData.Length - ( varsLen + baseVal + 40 );
+
+				// When the addresses are inconsistent, the whole block is reported as program with
+				// no vars. Extra keeps the value computed from the raw addresses.
+				if ( sysVarsStart < 0 || sysVarsStart >= varsStart )
+				{
+					baseVal		=	blockData.Length;
+					varsLen		=	0;
+				}
+
+				Description		= 	"ZX80 program [Sys Vars=40, Program=" + baseVal + ", Vars=" + varsLen + 
+										( extra != 0 ? ", Extra=" + extra.ToString() : "" ) + "]";
+            }
+		}
+
+		public override string Description 
+		{
+			get { return ( description ); }
+		}
+	}
+}
