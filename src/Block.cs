@@ -125,7 +125,7 @@ namespace ZXTapePlayer
                     this.machine = Block.MachineT.MACHINE_JUPITER_ACE;
                     this.blockType = Block.BlockT.BLOCK_HEADER;
                 }
-                else if (((this.machine == Block.MachineT.MACHINE_SPECTRUM) && (this.fileType == Block.FileTypeT.FILE_TYPE_TAP)) && (this.blockData[0] == 0xff))
+                else if (((this.machine == Block.MachineT.MACHINE_SPECTRUM) && ((this.fileType == Block.FileTypeT.FILE_TYPE_TAP) || (this.fileType == Block.FileTypeT.FILE_TYPE_TZX))) && (this.blockData[0] == 0xff))
                 {
                     this.blockType = Block.BlockT.BLOCK_DATA;
                 }

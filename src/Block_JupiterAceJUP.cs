@@ -3,8 +3,8 @@ namespace ZXTapePlayer
     using System;
 
     /// <summary>
-    /// JUP file block. The first byte is the file type, not a flag, so header fields sit one byte
-    /// lower than in the Spectrum layout.
+    /// JUP file block. Byte 0 is the flag (0 for a header, 0xFF for data) and byte 1 the file type,
+    /// so header fields sit one byte higher than in a Jupiter Ace TAP block.
     /// </summary>
     internal class Block_JupiterAceJUP : Block
     {
@@ -30,7 +30,7 @@ namespace ZXTapePlayer
                 base.Data = value;
                 if (value.GetLength(0) != 0){
 
-                    // Starts at index 1, so byte 0 (the file type) is not part of the checksum.
+                    // Starts at index 1, so byte 0 (the flag) is not part of the checksum.
                     // This overrides the result the base computed over all bytes.
                     byte num = 0;
                     for (int i = 1; i < this.blockData.Length; i++){
@@ -100,7 +100,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return this.blockData[0];
+                return this.blockData[1];
             }
         }
 
