@@ -19,9 +19,9 @@ namespace ZXTapePlayer
 				if ( blockData.Length == 0 ) { return ( blockData ); }	// Return the empty block if there's no data
                 
 				// Bytes 10 and 11 hold a little-endian address; taking away 16384 gives the number
-				// of bytes to send. For example, 0x4200 gives 16896 - 16384 = 512.
+				// of bytes to send, no more than the block holds. For example, 0x4200 gives 16896 - 16384 = 512.
 				basSize		=	blockData [ 10 ] + ( blockData [ 11 ] << 8 );
-                basSize		-=	16384;
+                basSize		=	Math.Min ( basSize - 16384, blockData.Length );
 				data		=	new byte [ basSize ];
 				Array.Copy ( blockData, data, basSize );
                 return ( data );
@@ -47,7 +47,7 @@ namespace ZXTapePlayer
 
 				// When the addresses are inconsistent, the whole block is reported as program with
 				// no vars. Extra keeps the value computed from the raw addresses.
-				if ( sysVarsStart < 0 || sysVarsStart >= varsStart )
+				if ( baseVal < 0 || sysVarsStart >= varsStart )
 				{
 					baseVal		=	blockData.Length;
 					varsLen		=	0;

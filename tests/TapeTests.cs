@@ -172,6 +172,9 @@ namespace ZXTapePlayer.Tests
             byte[] o = Zx80(51, 16384 + 46, 16384 + 49);
             Run(Save(".o", o), "-tx", tx);
             Assert.Equal(o.Take(49), File.ReadAllBytes(tx));
+            byte[] cut = o.Take(30).ToArray();
+            Run(Save(".o", cut), "-tx", tx);
+            Assert.Equal(cut, File.ReadAllBytes(tx));
         }
 
         [Fact]
