@@ -110,26 +110,26 @@ namespace ZXTapePlayer
                 // Checks run in order and the first match wins. A 19-byte block with flag 0 is
                 // taken as a Spectrum header unless the previous block already set the machine to
                 // Jupiter Ace.
-                if ((this.machine != Block.MachineT.MACHINE_JUPITER_ACE) && ((this.blockData.Length == 0x13) && (this.blockData[0] == 0)))
+                if ((this.machine != Block.MachineT.MACHINE_JUPITER_ACE) && ((this.blockData.Length == SPECTRUM_HEADER_LENGTH) && (this.blockData[0] == FILE_HEADER)))
                 {
                     this.machine = Block.MachineT.MACHINE_SPECTRUM;
                     this.blockType = Block.BlockT.BLOCK_HEADER;
                 }
-                else if ((this.machine != Block.MachineT.MACHINE_SPECTRUM) && (this.blockData.Length == 0x1a))
+                else if ((this.machine != Block.MachineT.MACHINE_SPECTRUM) && (this.blockData.Length == JUPITER_ACE_TAP_HEADER_LENGTH))
                 {
                     this.machine = Block.MachineT.MACHINE_JUPITER_ACE;
                     this.blockType = Block.BlockT.BLOCK_HEADER;
                 }
-                else if ((this.machine != Block.MachineT.MACHINE_SPECTRUM) && ((this.blockData.Length == 0x1b) && (this.blockData[0] == 0)))
+                else if ((this.machine != Block.MachineT.MACHINE_SPECTRUM) && ((this.blockData.Length == JUPITER_ACE_JUP_HEADER_LENGTH) && (this.blockData[0] == FILE_HEADER)))
                 {
                     this.machine = Block.MachineT.MACHINE_JUPITER_ACE;
                     this.blockType = Block.BlockT.BLOCK_HEADER;
                 }
-                else if (((this.machine == Block.MachineT.MACHINE_SPECTRUM) && ((this.fileType == Block.FileTypeT.FILE_TYPE_TAP) || (this.fileType == Block.FileTypeT.FILE_TYPE_TZX))) && (this.blockData[0] == 0xff))
+                else if (((this.machine == Block.MachineT.MACHINE_SPECTRUM) && ((this.fileType == Block.FileTypeT.FILE_TYPE_TAP) || (this.fileType == Block.FileTypeT.FILE_TYPE_TZX))) && (this.blockData[0] == FILE_BLOCK))
                 {
                     this.blockType = Block.BlockT.BLOCK_DATA;
                 }
-                else if (((this.machine == Block.MachineT.MACHINE_JUPITER_ACE) && (this.fileType != Block.FileTypeT.FILE_TYPE_TAP)) && (this.blockData[0] == 0xff))
+                else if (((this.machine == Block.MachineT.MACHINE_JUPITER_ACE) && (this.fileType != Block.FileTypeT.FILE_TYPE_TAP)) && (this.blockData[0] == FILE_BLOCK))
                 {
                     this.blockType = Block.BlockT.BLOCK_DATA;
                 }
