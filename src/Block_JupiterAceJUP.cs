@@ -42,7 +42,7 @@ namespace ZXTapePlayer
                         // File type 0 marks a dictionary header. Description is built from the
                         // fields at offsets 2 to 13.
                         if ((this.MachineType == Block.MachineT.MACHINE_JUPITER_ACE) &&
-                            (this.FileType == 0))
+                            (this.FileType == JUPITER_ACE_HEADER_DICTIONARY))
                         {
                             this.Description = "Dictionary  : " + this.Filename +
                                     " [Length=" + this.BlockLength.ToString() +
@@ -54,7 +54,7 @@ namespace ZXTapePlayer
                             }
                         }
                         else if ((this.MachineType == Block.MachineT.MACHINE_JUPITER_ACE) &&
-                            (this.FileType == 32))
+                            (this.FileType == JUPITER_ACE_HEADER_BYTES))
                         {
                             this.Description = "Bytes       : " + this.Filename +
                                 " [Length=" + this.DataLength.ToString() + "]";
@@ -113,7 +113,7 @@ namespace ZXTapePlayer
             get
             {
                 string str = "";
-                for (int i = 2; i <= 11; i++){
+                for (int i = POS_FILENAME_START; i <= POS_FILENAME_END; i++){
                     char ch;
                     if (this.blockData[i] == 0x7f){
                         ch = Convert.ToChar(0xa9);
@@ -138,7 +138,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[12] + (0x100 * this.blockData[13]));
+                return (int)(this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]));
             }
         }
 

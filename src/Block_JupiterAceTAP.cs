@@ -33,11 +33,11 @@ namespace ZXTapePlayer
 				// BlockTxLength - 1 bytes are blockData copied unchanged.
 				if ( BlockType == BlockT.BLOCK_HEADER )
 				{
-					data [ 0 ]	=	0;
+					data [ 0 ]	=	FILE_HEADER;
 				}
 				else
 				{
-					data [ 0 ]	=	255;
+					data [ 0 ]	=	FILE_BLOCK;
 				}
 				for ( int i = 0; i < BlockLength; i ++ )
 				{
@@ -62,7 +62,7 @@ namespace ZXTapePlayer
 				{
 					// Byte 0 of a header picks the kind: 0 is a dictionary, 32 is a bytes file,
 					// and any other value counts as corrupt.
-					if ( MachineType == MachineT.MACHINE_JUPITER_ACE && FileType == 0 )					// Is this a Jupiter Ace dictionary?	
+					if ( MachineType == MachineT.MACHINE_JUPITER_ACE && FileType == JUPITER_ACE_HEADER_DICTIONARY )					// Is this a Jupiter Ace dictionary?	
 					{ 
 						Description			=	"Dictionary  : " + Filename +
 												" [Length=" + BlockLength.ToString() + 
@@ -70,7 +70,7 @@ namespace ZXTapePlayer
 												", Data Size=" + DataLength.ToString() + "]";
 						if ( !ChecksumValid ) { Description	+= " (Invalid Checksum)"; }
 					} 
-					else if ( MachineType == MachineT.MACHINE_JUPITER_ACE && FileType == 32 )			// Jupiter Ace bytes file?				
+					else if ( MachineType == MachineT.MACHINE_JUPITER_ACE && FileType == JUPITER_ACE_HEADER_BYTES )			// Jupiter Ace bytes file?				
 					{ 
 						Description			=	"Bytes       : " + Filename +
 												" [Length=" + DataLength.ToString() + "]";
@@ -122,7 +122,7 @@ namespace ZXTapePlayer
 		{
 			get 
 			{
-				return ( blockData [ 0 ] );
+				return ( blockData [ POS_FILE_TYPE ] );
 			}
 		}
 
@@ -136,7 +136,7 @@ namespace ZXTapePlayer
 				// The name is a fixed 10 bytes at offsets 1 to 10, so a header shorter than 11
 				// bytes throws. Code 127 and unprintable bytes are replaced so that every name
 				// keeps exactly 10 characters.
-				for ( int c = 1; c <= 10; c ++ )
+				for ( int c = POS_JUPITER_ACE_TAP_FILENAME_START; c <= POS_JUPITER_ACE_TAP_FILENAME_END; c ++ )
 				{
 					if ( blockData [ c ] == 127 ) 
 					{
@@ -164,7 +164,7 @@ namespace ZXTapePlayer
 			{
 				// Returns the data block length declared within the header (bytes 11 and 12)
 
-				return ( blockData [ 11 ] + 256 * blockData [ 12 ] );
+				return ( blockData [ POS_JUPITER_ACE_TAP_DATA_LENGTH_LOW ] + 256 * blockData [ POS_JUPITER_ACE_TAP_DATA_LENGTH_HIGH ] );
 			}
 		}
 

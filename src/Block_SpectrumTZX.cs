@@ -121,7 +121,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return this.blockData[1];
+                return this.blockData[POS_SPECTRUM_PROGRAM_TYPE];
             }
         }
 
@@ -134,7 +134,7 @@ namespace ZXTapePlayer
             get
             {
                 string str = "";
-                for (int i = 2; i <= 11; i++){
+                for (int i = POS_FILENAME_START; i <= POS_FILENAME_END; i++){
                     char ch;
                     if (this.blockData[i] == 0x7f){
                         ch = Convert.ToChar(0xa9);
@@ -155,7 +155,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[12] + (0x100 * this.blockData[13]));
+                return (int)(this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]));
             }
         }
 
@@ -167,7 +167,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[14] + (0x100 * this.blockData[15]));
+                return (int)(this.blockData[POS_SPECTRUM_PARAM1_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM1_WORD_HIGH]));
             }
         }
 
@@ -175,7 +175,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[0x10] + (0x100 * this.blockData[0x11]));
+                return (int)(this.blockData[POS_SPECTRUM_PARAM2_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM2_WORD_HIGH]));
             }
         }
 
@@ -187,7 +187,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return this.blockData[15];
+                return this.blockData[POS_SPECTRUM_PARAM1_BYTE];
             }
         }
 
