@@ -138,7 +138,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]));
+                return this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]);
             }
         }
 

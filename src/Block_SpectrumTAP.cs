@@ -47,11 +47,13 @@ namespace ZXTapePlayer
                                 // gives "Auto-Run Line=10".
                                 if (this.Param1Word < 0x8000)
                                 {
-                                    this.Description = string.Concat(new object[] { "Program     : ", this.Filename, " [Length=", this.DataLength, ", Auto-Run Line=", this.Param1Word, ", Vars Area=+", this.Param2Word, "]" });
+                                    this.Description = "Program     : " + this.Filename + " [Length=" + this.DataLength + ", Auto-Run Line=" +
+                                                       this.Param1Word + ", Vars Area=+" + this.Param2Word + "]";
                                 }
                                 else
                                 {
-                                    this.Description = string.Concat(new object[] { "Program     : ", this.Filename, " [Length=", this.DataLength, ", Vars Area=+", this.Param2Word, "]" });
+                                    this.Description = "Program     : " + this.Filename + " [Length=" + this.DataLength + ", Vars Area=+" +
+                                                       this.Param2Word + "]";
                                 }
                                 break;
                             case 1:
@@ -71,9 +73,7 @@ namespace ZXTapePlayer
                         // The checksum note is added for every header kind, including invalid
                         // descriptors.
                         if (this.ChecksumValid == false){
-                            {
-                                this.Description = this.Description + " (Invalid Checksum)";
-                            }
+                            this.Description = this.Description + " (Invalid Checksum)";
                         }
                     }
                     else if (this.BlockType == Block.BlockT.BLOCK_DATA)
@@ -128,7 +128,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]));
+                return this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]);
             }
         }
 
@@ -140,7 +140,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_SPECTRUM_PARAM1_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM1_WORD_HIGH]));
+                return this.blockData[POS_SPECTRUM_PARAM1_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM1_WORD_HIGH]);
             }
         }
 
@@ -148,7 +148,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_SPECTRUM_PARAM2_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM2_WORD_HIGH]));
+                return this.blockData[POS_SPECTRUM_PARAM2_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM2_WORD_HIGH]);
             }
         }
 

@@ -70,11 +70,13 @@ namespace ZXTapePlayer
                                 // line, so it is left out of the text.
                                 if (this.Param1Word < 0x8000)
                                 {
-                                    this.Description = string.Concat(new object[] { "Program     : ", this.Filename, " [Length=", this.DataLength, ", Auto-Run Line=", this.Param1Word, ", Vars Area=+", this.Param2Word, "]" });
+                                    this.Description = "Program     : " + this.Filename + " [Length=" + this.DataLength + ", Auto-Run Line=" +
+                                                       this.Param1Word + ", Vars Area=+" + this.Param2Word + "]";
                                 }
                                 else
                                 {
-                                    this.Description = string.Concat(new object[] { "Program     : ", this.Filename, " [Length=", this.DataLength, ", Vars Area=+", this.Param2Word, "]" });
+                                    this.Description = "Program     : " + this.Filename + " [Length=" + this.DataLength + ", Vars Area=+" +
+                                                       this.Param2Word + "]";
                                 }
                                 break;
                             case 1:
@@ -94,9 +96,7 @@ namespace ZXTapePlayer
                         // The checksum note is added after whichever header text was chosen,
                         // including the invalid-descriptor text.
                         if (this.ChecksumValid == false){
-                            {
-                                this.Description = this.Description + " (Invalid Checksum)";
-                            }
+                            this.Description = this.Description + " (Invalid Checksum)";
                         }
                     }
                     else if (this.BlockType == Block.BlockT.BLOCK_DATA)
@@ -155,7 +155,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]));
+                return this.blockData[POS_DATA_LENGTH_LOW] + (0x100 * this.blockData[POS_DATA_LENGTH_HIGH]);
             }
         }
 
@@ -167,7 +167,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_SPECTRUM_PARAM1_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM1_WORD_HIGH]));
+                return this.blockData[POS_SPECTRUM_PARAM1_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM1_WORD_HIGH]);
             }
         }
 
@@ -175,7 +175,7 @@ namespace ZXTapePlayer
         {
             get
             {
-                return (int)(this.blockData[POS_SPECTRUM_PARAM2_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM2_WORD_HIGH]));
+                return this.blockData[POS_SPECTRUM_PARAM2_WORD_LOW] + (0x100 * this.blockData[POS_SPECTRUM_PARAM2_WORD_HIGH]);
             }
         }
 
