@@ -157,12 +157,12 @@ namespace ZXTapePlayer
                 // For example, 00 05 05 gives 0 and is valid, while 00 05 04 gives 1 and is not.
                 if ((this.machine == Block.MachineT.MACHINE_SPECTRUM) || (this.machine == Block.MachineT.MACHINE_JUPITER_ACE))
                 {
-                    byte num = 0;
+                    byte checksum = 0;
                     for (int i = 0; i < this.blockData.Length; i++)
                     {
-                        num = (byte)(num ^ this.blockData[i]);
+                        checksum = (byte)(checksum ^ this.blockData[i]);
                     }
-                    this.checksumValid = num == 0;
+                    this.checksumValid = checksum == 0;
                 }
             }
         }

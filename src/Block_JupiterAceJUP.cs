@@ -32,11 +32,11 @@ namespace ZXTapePlayer
 
                     // Starts at index 1, so byte 0 (the flag) is not part of the checksum.
                     // This overrides the result the base computed over all bytes.
-                    byte num = 0;
+                    byte checksum = 0;
                     for (int i = 1; i < this.blockData.Length; i++){
-                        num = (byte)(num ^ this.blockData[i]);
+                        checksum = (byte)(checksum ^ this.blockData[i]);
                     }
-                    this.checksumValid = num == 0;
+                    this.checksumValid = checksum == 0;
                     if (this.BlockType == Block.BlockT.BLOCK_HEADER){
 
                         // File type 0 marks a dictionary header. Description is built from the

@@ -25,11 +25,11 @@ namespace ZXTapePlayer
                 // are read.
                 base.Data = value;
                 if (value.GetLength(0) != 0){
-                    byte num = 0;
+                    byte checksum = 0;
                     for (int i = 0; i < this.blockData.Length; i++){
-                        num = (byte)(num ^ this.blockData[i]);
+                        checksum = (byte)(checksum ^ this.blockData[i]);
                     }
-                    this.checksumValid = num == 0;
+                    this.checksumValid = checksum == 0;
                     // A Jupiter Ace header in a TAP file is only labelled here, not decoded.
                     if ((this.MachineType == Block.MachineT.MACHINE_JUPITER_ACE) && (this.BlockType == Block.BlockT.BLOCK_HEADER))
                     {

@@ -46,11 +46,11 @@ namespace ZXTapePlayer
                 // recomputed here.
                 base.Data = value;
                 if (value.GetLength(0) != 0){
-                    byte num = 0;
+                    byte checksum = 0;
                     for (int i = 0; i < this.blockData.Length; i++){
-                        num = (byte)(num ^ this.blockData[i]);
+                        checksum = (byte)(checksum ^ this.blockData[i]);
                     }
-                    this.checksumValid = num == 0;
+                    this.checksumValid = checksum == 0;
                     if ((this.MachineType == Block.MachineT.MACHINE_JUPITER_ACE) && (this.BlockType == Block.BlockT.BLOCK_HEADER))
                     {
                         this.Description = "Jupiter Ace header [Length=" + this.BlockLength.ToString() + "]";
