@@ -36,24 +36,24 @@ namespace ZXTapePlayer
 				base.Data = value;
 				if ( value.GetLength ( 0 ) == 0 ) { return; }							// Zero length block
 				
-				int		sysVarsStart	=	blockData [ 8 ] + ( blockData [ 9 ] << 8 );
-				int		varsStart		=	blockData [ 10 ] + ( blockData [ 11 ] << 8 );
-				// The same offsets are treated as addresses. Program size = sysVarsStart - 16384 -
+				int		varsStart		=	blockData [ 8 ] + ( blockData [ 9 ] << 8 );
+				int		varsEnd			=	blockData [ 10 ] + ( blockData [ 11 ] << 8 );
+				// The same offsets are treated as addresses. Program size = varsStart - 16384 -
 				// 40, leaving 40 bytes for system variables, and Extra counts any bytes beyond sys
 				// vars, program and vars.
-				int		baseVal			=	sysVarsStart - 40 - 16384;
-				int		varsLen			=	varsStart - sysVarsStart;
-				int		extra			=	blockData.Length - ( varsLen + baseVal + 40 );
+				int		programLen		=	varsStart - 40 - 16384;
+				int		varsLen			=	varsEnd - varsStart;
+				int		extra			=	blockData.Length - ( varsLen + programLen + 40 );
 
 				// When the addresses are inconsistent, the whole block is reported as program with
 				// no vars. Extra keeps the value computed from the raw addresses.
-				if ( baseVal < 0 || sysVarsStart >= varsStart )
+				if ( programLen < 0 || varsStart >= varsEnd )
 				{
-					baseVal		=	blockData.Length;
+					programLen	=	blockData.Length;
 					varsLen		=	0;
 				}
 
-				Description		= 	"ZX80 program [Sys Vars=40, Program=" + baseVal + ", Vars=" + varsLen + 
+				Description		= 	"ZX80 program [Sys Vars=40, Program=" + programLen + ", Vars=" + varsLen + 
 										( extra != 0 ? ", Extra=" + extra.ToString() : "" ) + "]";
             }
 		}
