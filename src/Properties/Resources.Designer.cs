@@ -34,8 +34,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Banner", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Banner", resourceCulture);
             }
         }
 
@@ -43,8 +42,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Information", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Information", resourceCulture);
             }
         }
 
@@ -52,8 +50,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("JupiterAce", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("JupiterAce", resourceCulture);
             }
         }
 
@@ -63,8 +60,7 @@ namespace ZXTapePlayer.Properties
             get
             {
                 if (object.ReferenceEquals(resourceMan, null)){
-                    ResourceManager manager = new ResourceManager("ZXTapePlayer.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = manager;
+                    resourceMan = new ResourceManager("ZXTapePlayer.Properties.Resources", typeof(Resources).Assembly);
                 }
                 return resourceMan;
             }
@@ -74,8 +70,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Pause", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Pause", resourceCulture);
             }
         }
 
@@ -83,8 +78,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Play", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Play", resourceCulture);
             }
         }
 
@@ -92,8 +86,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Record", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Record", resourceCulture);
             }
         }
 
@@ -101,8 +94,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Reset", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Reset", resourceCulture);
             }
         }
 
@@ -110,8 +102,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Spectrum", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Spectrum", resourceCulture);
             }
         }
 
@@ -119,8 +110,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("Stop", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("Stop", resourceCulture);
             }
         }
 
@@ -128,8 +118,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("ZX80", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("ZX80", resourceCulture);
             }
         }
 
@@ -137,8 +126,7 @@ namespace ZXTapePlayer.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("ZX81", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("ZX81", resourceCulture);
             }
         }
     }
